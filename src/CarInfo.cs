@@ -188,7 +188,9 @@ public class CarInfo : MonoBehaviour {
         // the window material present before the swap.
         fadedC.a     = windowMR.materials[windowMatIndex].color.a;
 
-        windowMR.materials[windowMatIndex]       = CarEffects.I.glassMaterials[0];
+        Material[] m = windowMR.materials;
+        m[windowMatIndex] = CarEffects.I.glassMaterials[0];
+        windowMR.materials = m;
         windowMR.materials[windowMatIndex].color = fadedC;
 
         if (save) PlayerPrefs.SetInt("Car_" + saveID + "_WindowColor", CarCustomization.I.GetColorIndex(c));
