@@ -56,8 +56,9 @@ public static class SceneBuilder {
             WheelCollider wc = collider.AddComponent<WheelCollider>();
             wc.radius = .35f;
             wc.forwardFriction = wc.sidewaysFriction = new WheelFrictionCurve { extremumSlip = .4f, extremumValue = 1f, asymptoteSlip = .8f, asymptoteValue = .5f, stiffness = 1f };
-            cc.RearRightWheelCollider = collider.AddComponent<RCC_WheelCollider>();
-            cc.RearRightWheelCollider.carController = cc;
+            RCC_WheelCollider rcc = collider.AddComponent<RCC_WheelCollider>();
+            rcc.carController = cc;
+            if (corners[i] == "RR") cc.RearRightWheelCollider = rcc;
 
             models[i] = Wheel("Wheel" + corners[i], body);
             models[i].transform.parent = car.transform;

@@ -21,10 +21,11 @@ public class WheelMeshMerger : MonoBehaviour {
         if (parts.Length == 0) return;
 
         CombineInstance[] combine = new CombineInstance[parts.Length];
+        Matrix4x4 toWheel = wheel.transform.worldToLocalMatrix;
 
         for (int i = 0; i < parts.Length; i++) {
             combine[i].mesh      = parts[i].sharedMesh;
-            combine[i].transform = wheel.transform.worldToLocalMatrix * parts[i].transform.localToWorldMatrix;
+            combine[i].transform = toWheel * parts[i].transform.localToWorldMatrix;
 
             parts[i].GetComponent<MeshRenderer>().enabled = false;
         }
