@@ -181,6 +181,7 @@ public class Cars : ScriptableObject {
                     w.forwardFrictionCurve = w.SetFrictionCurves(w.forwardFrictionCurve, .2f, 2f, 2f, 2f);
                     w.sidewaysFrictionCurve = w.SetFrictionCurves(w.sidewaysFrictionCurve, .25f, 2f, 2f, 2f);
                     w.wheelCollider.forceAppPointDistance = Mathf.Clamp(w.wheelCollider.forceAppPointDistance, .35f, 1f);
+                    ApplyFrictionCurves(w);
                 }
                 break;
             case CarBehaviourType.Drift:

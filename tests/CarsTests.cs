@@ -86,6 +86,9 @@ public class CarsTests : System.IDisposable {
     [Fact]
     public void PresetsClampTheSettingsAndReachTheWheelColliders() {
         RCC_CarControllerV3 cc = Spawn(0).cc;
+        Cars.ApplyCarBehaviourSetting(cc, CarBehaviourType.SemiArcade);
+        Assert.All(cc.allWheelColliders, w => Assert.Equal(2f, w.wheelCollider.sidewaysFriction.extremumValue));
+
         cc.antiRollFrontHorizontal = 3000f;
         cc.antiRollRearHorizontal  = 60000f;
         Cars.ApplyCarBehaviourSetting(cc, CarBehaviourType.Arcade);
