@@ -124,7 +124,7 @@ public class CarInfo : MonoBehaviour {
     }
 
     public void SetBodyColor(Color c, bool save = true) {
-        bodyMR.materials[bodyMatIndex].SetColor("_Color0", Color.Lerp(c, c, 1));
+        bodyMR.materials[bodyMatIndex].SetColor("_Color0", c);
         // _Color1 is moved 10% toward white and _Color2 50% toward black. For pure red (1,0,0)
         // that gives (1,0.1,0.1) and (0.5,0,0).
         bodyMR.materials[bodyMatIndex].SetColor("_Color1", Color.Lerp(c, Color.white, 0.1f));
@@ -270,9 +270,9 @@ public class CarInfo : MonoBehaviour {
 
         string[] s = PlayerPrefs.GetString("Player_Digits", "1_0_0").Split('_');
 
-        id[0] = int.Parse(s[0] + string.Empty);
-        id[1] = int.Parse(s[1] + string.Empty);
-        id[2] = int.Parse(s[2] + string.Empty);
+        id[0] = int.Parse(s[0]);
+        id[1] = int.Parse(s[1]);
+        id[2] = int.Parse(s[2]);
 
         return id;
     }

@@ -105,9 +105,7 @@ public class Cars : ScriptableObject {
     /// when nothing is saved and the first car's saveID is not 0.
     /// </summary>
     public static int GetSelectedCarID() {
-        int id = PlayerPrefs.GetInt("SelectedCarID", 0);
-
-        return id;
+        return PlayerPrefs.GetInt("SelectedCarID", 0);
     }
 
     /// <summary>
