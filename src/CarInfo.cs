@@ -257,8 +257,8 @@ public class CarInfo : MonoBehaviour {
         return PlayerPrefs.GetInt("Car_" + saveID + "_Wheels", 0);
     }
 
-    public static void SetCarDigits(string i) {
-        PlayerPrefs.SetString("Player_Digits", i);
+    public static void SetCarDigits(string digits) {
+        PlayerPrefs.SetString("Player_Digits", digits);
     }
 
     /// <summary>
@@ -266,15 +266,15 @@ public class CarInfo : MonoBehaviour {
     /// or a non-number throws.
     /// </summary>
     public static int[] GetCarDigits() {
-        int[] id = new int[3] { 1, 0, 0 };
+        int[] digits = new int[3] { 1, 0, 0 };
 
         string[] s = PlayerPrefs.GetString("Player_Digits", "1_0_0").Split('_');
 
-        id[0] = int.Parse(s[0]);
-        id[1] = int.Parse(s[1]);
-        id[2] = int.Parse(s[2]);
+        digits[0] = int.Parse(s[0]);
+        digits[1] = int.Parse(s[1]);
+        digits[2] = int.Parse(s[2]);
 
-        return id;
+        return digits;
     }
 
     public int GetCurrentUpgradeLevel() {
